@@ -77,7 +77,7 @@ public static class Host
                     break;
             }
         }
-        catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is NullReferenceException)
+        catch (Exception e)
         {
             Console.WriteLine("Cannot do '" + line + "': " + e.Message);
         }
@@ -110,6 +110,11 @@ public static class Host
     static void Click(string name, string method, string[] args)
     {
         GameObject target = GameObject.Find(name);
+        if (target == null)
+        {
+            Console.WriteLine("No object " + name);
+            return;
+        }
         foreach (Component c in target.transform.GetComponents<Component>())
         {
             MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method

@@ -92,7 +92,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform GetChild(int index) => children[index];
-        public int childCount => children.Count;
 
         public Vector3 TransformPoint(Vector3 p)
         {

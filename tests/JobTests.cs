@@ -29,7 +29,7 @@ public class JobTests
         Host.Start(0);
         Transform item1 = Find("item1");
         Assert.Same(Find("turnplate"), item1.parent);
-        Assert.True(Vector3.Distance(new Vector3(2 * Mathf.Sin(72 * Mathf.Deg2Rad), 0, 2 * Mathf.Cos(72 * Mathf.Deg2Rad)), item1.position) < 1e-4f);
+        Assert.True(Vector3.Magnitude(new Vector3(2 * Mathf.Sin(72 * Mathf.Deg2Rad), 0, 2 * Mathf.Cos(72 * Mathf.Deg2Rad)) - item1.position) < 1e-4f);
         Assert.NotNull(item1.GetComponent<LookAtCamera>());
         Transform cam = Find("Main Camera");
         Assert.Equal(new Vector3(0, 0.8f, 3), cam.position);
