@@ -82,7 +82,8 @@ namespace UnityEngine
         static float Wrap(float a)
         {
             a %= 360;
-            return a < 0 ? a + 360 : a;
+            if (a < 0) a += 360;
+            return a >= 360 ? 0 : a;
         }
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
