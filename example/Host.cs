@@ -59,7 +59,7 @@ public static class Host
                     for (int i = int.Parse(w[1]); i > 0; i--) Frame(new Touch[0]);
                     break;
                 case "track":
-                    TrackableBehaviour target = Engine.objects.FirstOrDefault(o => o.name == w[1])?.GetComponent<TrackableBehaviour>();
+                    TrackableBehaviour target = Named(w[1])?.GetComponent<TrackableBehaviour>();
                     if (target == null) Console.WriteLine("No target " + w[1]);
                     else target.ReportStatus(Enum.Parse<TrackableBehaviour.Status>(w[2]));
                     break;
@@ -82,6 +82,9 @@ public static class Host
             Console.WriteLine("Cannot do '" + line + "': " + e.Message);
         }
     }
+
+    // Any object of the scene by name, active or not.
+    static GameObject Named(string name) => Engine.objects.FirstOrDefault(o => o.name == name);
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
@@ -122,7 +125,7 @@ public static class Host
             if (m == null) continue;
             object[] values = m.GetParameters().Select((p, i) => i >= args.Length ? p.DefaultValue
                 : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
-                : p.ParameterType == typeof(GameObject) ? Engine.objects.FirstOrDefault(o => o.name == args[i])
+                : p.ParameterType == typeof(GameObject) ? Named(args[i])
                 : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
             object result = m.Invoke(c, values);
             if (m.ReturnType != typeof(void)) Console.WriteLine(method + ": " + ((result as UnityEngine.Object)?.name ?? "none"));

@@ -16,24 +16,28 @@ namespace Lean.Touch
         {
             int n = Input.touchCount;
             if (n < 2 || n != RequiredFingerCount) return;
-            // The fingers' mean distance from their centre, now and a frame before.
-            Vector2 now = Vector2.zero, before = Vector2.zero;
+            Vector2[] now = new Vector2[n], before = new Vector2[n];
             for (int i = 0; i < n; i++)
             {
-                now += Input.GetTouch(i).position / n;
-                before += (Input.GetTouch(i).position - Input.GetTouch(i).deltaPosition) / n;
+                now[i] = Input.GetTouch(i).position;
+                before[i] = now[i] - Input.GetTouch(i).deltaPosition;
             }
-            float spreadNow = 0, spreadBefore = 0;
-            for (int i = 0; i < n; i++)
-            {
-                spreadNow += Vector2.Distance(Input.GetTouch(i).position, now);
-                spreadBefore += Vector2.Distance(Input.GetTouch(i).position - Input.GetTouch(i).deltaPosition, before);
-            }
+            float spreadNow = Spread(now), spreadBefore = Spread(before);
             if (spreadBefore <= 0) return;
             Vector3 s = transform.localScale * (spreadNow / spreadBefore);
             if (ScaleClamp)
                 s = new Vector3(Mathf.Clamp(s.x, ScaleMin.x, ScaleMax.x), Mathf.Clamp(s.y, ScaleMin.y, ScaleMax.y), Mathf.Clamp(s.z, ScaleMin.z, ScaleMax.z));
             transform.localScale = s;
+        }
+
+        // The fingers' mean distance from their centre.
+        static float Spread(Vector2[] points)
+        {
+            Vector2 centre = Vector2.zero;
+            foreach (Vector2 p in points) centre += p / points.Length;
+            float sum = 0;
+            foreach (Vector2 p in points) sum += Vector2.Distance(p, centre);
+            return sum / points.Length;
         }
     }
 }
