@@ -68,9 +68,11 @@ public class CallAndroid : MonoBehaviour
 
     public void StartNewActivity(int id)
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        // Works only on Android, where the current activity must define introFurniture(int).
-        jo.Call("introFurniture", id);
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            // Works only on Android, where the current activity must define introFurniture(int).
+            jo.Call("introFurniture", id);
+        }
     }
 }

@@ -10,11 +10,11 @@ public class Remove : MonoBehaviour
     {
         // Gets the running Android activity through UnityPlayer.currentActivity and calls its
         // removeCover method.
-        AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-
-        AndroidJavaObject playerActivity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
-
-        playerActivity.Call("removeCover");
+        using (AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject playerActivity = playerClass.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            playerActivity.Call("removeCover");
+        }
 
     }
     private void Start()

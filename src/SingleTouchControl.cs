@@ -47,7 +47,7 @@ public class SingleTouchControl : MonoBehaviour
         isWhole = m_handler.isWhole;
         //Only Modle_West Have Access to Colliders,Other Object Borrows it's Colliders
         m_colliders = transform.GetChild(0).GetComponents<BoxCollider>();
-        cur_camera = Camera.current;
+        cur_camera = Camera.main;
         if(mats.Length == 0)
         {
             Debug.Log("Material Lose!");
@@ -93,7 +93,7 @@ public class SingleTouchControl : MonoBehaviour
                     {
                         // Rotation is armed only if the ray's first hit is one of this model's
                         // colliders. That set grows as merged pieces are added.
-                        Ray ray = Camera.current.ScreenPointToRay(touch.position);
+                        Ray ray = Camera.main.ScreenPointToRay(touch.position);
                         RaycastHit rayHit;
                         if (Physics.Raycast(ray, out rayHit))
                         {
@@ -174,7 +174,7 @@ public class SingleTouchControl : MonoBehaviour
                         BoxCollider colliders = childTransform.GetComponent<BoxCollider>();
 
                         //Add Some compontent To New Parent Object
-                        SingleTouchControl otherStc = otherTransform.parent.GetComponent<SingleTouchControl>();
+                        SingleTouchControl otherStc = otherTransform.GetComponentInParent<SingleTouchControl>();
                         otherStc.AddMaterials(mats);
                         otherStc.AddColliders(m_colliders);
 
@@ -252,11 +252,12 @@ public class SingleTouchControl : MonoBehaviour
         {
             return;
         }
-        Ray ray = Camera.current.ScreenPointToRay(touchPos);
+        Ray ray = Camera.main.ScreenPointToRay(touchPos);
         RaycastHit rayHit;
-        if (Physics.Raycast(ray, out rayHit))
+        // A miss leaves rayHit empty and undoes a match, as a hit on our own colliders does.
+        if (Physics.Raycast(ray, out rayHit) || match)
         {
-            bool detectFlag = true;
+            bool detectFlag = rayHit.collider != null;
             foreach (BoxCollider bc in m_colliders)
             {
                 if (rayHit.collider == bc)
@@ -267,9 +268,9 @@ public class SingleTouchControl : MonoBehaviour
             }
             if (detectFlag)
             {
-                // The hit collider's parent must carry a SingleTouchControl. The same type
+                // The hit model sits under a SingleTouchControl, also once merged. The same type
                 // outlines both models green and sets match; a different type outlines them red.
-                SingleTouchControl sc = rayHit.transform.parent.GetComponent<SingleTouchControl>();
+                SingleTouchControl sc = rayHit.transform.GetComponentInParent<SingleTouchControl>();
                 otherTransform = rayHit.transform;
                 if (m_type == sc.m_type)
                 {
@@ -288,7 +289,7 @@ public class SingleTouchControl : MonoBehaviour
             {
                 if (otherTransform != null)
                 {
-                    SingleTouchControl oldsc = otherTransform.parent.GetComponent<SingleTouchControl>();
+                    SingleTouchControl oldsc = otherTransform.GetComponentInParent<SingleTouchControl>();
                     if (oldsc != null)
                     {
                         oldsc.HideOutLine();

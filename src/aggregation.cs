@@ -46,13 +46,14 @@ public class aggregation : MonoBehaviour
         if (transform.localScale != Vector3.one)
         {
             transform.localScale = Vector3.Lerp(transform.localScale, Vector3.one, Time.deltaTime);
-            // Snaps to one once every axis passes 0.9, ending the slow approach.
-            if (transform.localScale.x > 0.9f && transform.localScale.y > 0.9f && transform.localScale.z > 0.9f)
+            // Snaps to one once every axis is within 0.1 of it, ending the slow approach.
+            if (Mathf.Abs(transform.localScale.x - 1f) < 0.1f && Mathf.Abs(transform.localScale.y - 1f) < 0.1f
+                && Mathf.Abs(transform.localScale.z - 1f) < 0.1f)
                 transform.localScale = Vector3.one;
         }
 
         if (transform.localPosition == Vector3.zero
-            && transform.localRotation.eulerAngles == Vector3.zero
+            && transform.localRotation == Quaternion.identity
             && transform.localScale == Vector3.one)
         {
             // The glide stays stopped until startAggregation is set again.

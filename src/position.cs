@@ -81,20 +81,23 @@ public class position : MonoBehaviour
         }
     }
     /// <summary>
-    /// Adding 36, half of a 72-degree step, centres each id's range on its item: 350 degrees
-    /// becomes 26 and gives id 0, and 40 becomes 76 and gives id 1. The 36 and 72 fit a five-item
-    /// ring.
+    /// Adding half a step centres each id's range on its item: with five items the step is 72, so
+    /// 350 degrees becomes 26 and gives id 0, and 40 becomes 76 and gives id 1. The step is the
+    /// layout's gap, and the ids wrap at the item count.
     /// </summary>
     private void Update()
     {
-        //More than 360 - 36
-        float tmpAngle = GetTurnAngle + 36.0f;
+        if (GetGameObjectCount == 0) return;
+        int gap = 360 / GetGameObjectCount;
+
+        //More than 360 - gap / 2
+        float tmpAngle = GetTurnAngle + gap / 2.0f;
         if(tmpAngle >= 360.0f)
         {
             tmpAngle -= 360.0f;
         }
 
         //Current Id index
-        currentId = (int)tmpAngle / 72;
+        currentId = (int)tmpAngle / gap % GetGameObjectCount;
     }
 }

@@ -55,6 +55,8 @@ public class rotate : MonoBehaviour
 
                 //Num
                 int x = pos.GetGameObjectCount;
+                // With no items there is no angle to snap to.
+                if (x == 0) return;
 
                 //Gap angle
                 //*************************Length********************

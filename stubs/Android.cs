@@ -6,8 +6,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
+        /// <summary>The stand-in holds no Java reference, so there is nothing to release.</summary>
+        public void Dispose() { }
+
         /// <summary>Every call made on the activity, as "method arg ...", for the host and tests.</summary>
         public static readonly List<string> Calls = new List<string>();
 

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60;
         public static Camera main => Engine.Live<Camera>().FirstOrDefault(c => c.enabled);
-        public static Camera current => main;
 
         // A screen point as a direction in the camera's space, one unit ahead.
         Vector3 View(float sx, float sy)

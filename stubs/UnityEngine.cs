@@ -73,6 +73,14 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.components.OfType<T>().ToArray();
+
+        /// <summary>The first T on this object or the nearest ancestor that has one.</summary>
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                if (t.GetComponent<T>() is T found) return found;
+            return default;
+        }
     }
 
     public class Behaviour : Component

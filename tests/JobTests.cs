@@ -82,6 +82,11 @@ public class JobTests
         Assert.Equal(1, pos.currentId);
         Run("wait 300");
         AssertNear(72, TurnAngle, 0.5f);
+        position square = new GameObject("square").AddComponent<position>();
+        square.gameObjects = Enumerable.Range(0, 4).Select(i => new GameObject("corner" + i).transform).ToArray();
+        square.transform.rotation = Quaternion.Euler(new Vector3(0, 270, 0));
+        Run("wait 1");
+        Assert.Equal(3, square.currentId);
     }
 
     [Fact]
@@ -213,7 +218,10 @@ public class JobTests
     public void HeldPartIsGrabbedAndPutTogetherWithItsType()
     {
         Host.Start(1);
-        Run("bar 1", "wait 1", "track part_c2a TRACKED", "track part_c2b TRACKED", "track part_c22 TRACKED", "touch 274 1459", "hold 30");
+        // part_c2a, turned and reaching below part_c2b once merged, where part_c22 is then dragged.
+        Find("part_c2aModel").GetComponent<BoxCollider>().size = new Vector3(1, 3, 1);
+        Run("bar 1", "wait 1", "track part_c2a TRACKED", "track part_c2b TRACKED", "track part_c22 TRACKED",
+            "touch 274 1459", "touch 324 1459", "up", "touch 274 1459", "hold 30");
         Image bg = GameObject.Find("processBg").GetComponent<Image>();
         Assert.True(bg.enabled);
         Assert.InRange(bg.transform.GetChild(0).GetComponent<Image>().fillAmount, 0.4f, 0.7f);
@@ -230,16 +238,19 @@ public class JobTests
         Assert.False(Find("part_c2aControl").GetComponent<SingleTouchControl>().enabled);
         Run("wait 200");
         Assert.True(Vector3.Magnitude(model.localPosition) < 0.02f);
+        Assert.False(model.GetComponent<aggregation>().startAggregation);
+        Run("touch 540 461", "hold 62", "touch 806 1126");
+        Assert.Equal(Color.red, Mat("part_c2b").GetColor("_ShapeColor"));
     }
 
     [Fact]
-    public void PartOverAnotherTypeIsRefusedAndSlidesHome()
+    public void PartOverAnotherTypeOrDraggedOffAMatchIsRefusedAndSlidesHome()
     {
         Host.Start(1);
-        Run("bar 1", "wait 1", "track part_c2a TRACKED", "track part_c22 TRACKED", "touch 274 1459", "hold 62", "touch 540 461");
+        Run("bar 1", "wait 1", "track part_c2a TRACKED", "track part_c2b TRACKED", "track part_c22 TRACKED", "touch 274 1459", "hold 62", "touch 540 461");
         Assert.Equal(Color.red, Mat("part_c22").GetColor("_ShapeColor"));
         Assert.True(Find("part_c2aControl").localPosition.x > 0.1f);
-        Run("up");
+        Run("touch 806 1459", "touch 540 1900", "up");
         Assert.Same(Find("part_c2aControl"), Find("part_c2aModel").parent);
         Run("wait 60");
         Assert.True(Vector3.Magnitude(Find("part_c2aControl").localPosition) < 0.01f);
