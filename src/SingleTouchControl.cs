@@ -170,9 +170,6 @@ public class SingleTouchControl : MonoBehaviour
                         Transform childTransform = transform.GetChild(0);
                         childTransform.parent = otherTransform;
 
-                        //Get Colliders
-                        BoxCollider colliders = childTransform.GetComponent<BoxCollider>();
-
                         //Add Some compontent To New Parent Object
                         SingleTouchControl otherStc = otherTransform.GetComponentInParent<SingleTouchControl>();
                         otherStc.AddMaterials(mats);
@@ -378,10 +375,10 @@ public class SingleTouchControl : MonoBehaviour
     {
         // Appends rather than replaces: existing materials keep their order and the new ones
         // follow.
-        Material[] bannaArray = new Material[mats.Length + materials.Length];
-        mats.CopyTo(bannaArray, 0);
-        materials.CopyTo(bannaArray, mats.Length);
-        mats = bannaArray;
+        Material[] mergedMaterials = new Material[mats.Length + materials.Length];
+        mats.CopyTo(mergedMaterials, 0);
+        materials.CopyTo(mergedMaterials, mats.Length);
+        mats = mergedMaterials;
     }
 
     /// <param name="colliders"></param>
@@ -389,9 +386,9 @@ public class SingleTouchControl : MonoBehaviour
     {
         // Merged colliders count as this model's own, both for the start-of-touch hit test and in
         // AutoDetection.
-        BoxCollider[] blendArray = new BoxCollider[m_colliders.Length + colliders.Length];
-        m_colliders.CopyTo(blendArray, 0);
-        colliders.CopyTo(blendArray, m_colliders.Length);
-        m_colliders = blendArray;
+        BoxCollider[] mergedColliders = new BoxCollider[m_colliders.Length + colliders.Length];
+        m_colliders.CopyTo(mergedColliders, 0);
+        colliders.CopyTo(mergedColliders, m_colliders.Length);
+        m_colliders = mergedColliders;
     }
 }
