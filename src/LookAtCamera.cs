@@ -21,7 +21,7 @@ public class LookAtCamera : MonoBehaviour
         if (mainCamera == null)
         {
             //If you use another virtual camera
-            mainCamera = GameObject.FindObjectOfType<Camera>().GetComponent<Camera>();
+            mainCamera = GameObject.FindObjectOfType<Camera>();
         }
 
         //Look at Main Camera Position 

@@ -110,7 +110,7 @@ public class rotate : MonoBehaviour
             if (touch.phase == TouchPhase.Began)
             {
                 //Slide left Area
-                control = touch.position.x >= Screen.width / 10.0f ? true : false;
+                control = touch.position.x >= Screen.width / 10.0f;
                 //The Last Speed is 0
                 lastSpeed = 0.0f;
             }
