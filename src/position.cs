@@ -44,22 +44,22 @@ public class position : MonoBehaviour
     {
         //Num
         //*************************Length******************************
-        int x = GetGameObjectCount;
+        int count = GetGameObjectCount;
 
         //min
-        if(x < 3)
+        if(count < 3)
         {
             // With fewer than three items the ring is not laid out, and no LookAtCamera is added.
             return;
         }
 
         //Angle
-        float gap = 360 / x;
+        float gap = 360 / count;
 
         // Item i sits i * gap degrees clockwise from +Z. With radius 5 and five items the gap is
-        // 72, so item 1 lands near (4.76, 0, 1.55). 360 / x is integer division, so seven items
+        // 72, so item 1 lands near (4.76, 0, 1.55). 360 / count is integer division, so seven items
         // get 51-degree steps.
-        for(int i = 0; i < x; i++)
+        for(int i = 0; i < count; i++)
         {
             float X;
             float Z;

@@ -54,13 +54,13 @@ public class rotate : MonoBehaviour
             {
 
                 //Num
-                int x = pos.GetGameObjectCount;
+                int count = pos.GetGameObjectCount;
                 // With no items there is no angle to snap to.
-                if (x == 0) return;
+                if (count == 0) return;
 
                 //Gap angle
                 //*************************Length********************
-                float gap = 360 / x;
+                float gap = 360 / count;
 
                 //Angle y
                 float curAng = Mathf.Abs(pos.GetTurnAngle);
