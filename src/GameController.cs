@@ -68,8 +68,8 @@ public class GameController : MonoBehaviour
         float value = bar.value;
         // Labels scale between 0.8 and 1 in opposite directions: at value 0.25, parts is 0.85 and
         // whole 0.95.
-        float sizeOpposite = Mathf.Lerp(min,max,value);
-        rt_part.localScale = new Vector3(sizeOpposite, sizeOpposite, 1);
+        float sizePart = Mathf.Lerp(min,max,value);
+        rt_part.localScale = new Vector3(sizePart, sizePart, 1);
 
         float sizeWhole = Mathf.Lerp(min, max, 1- value);
         rt_whole.localScale = new Vector3(sizeWhole, sizeWhole, 1);
