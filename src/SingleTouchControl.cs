@@ -193,10 +193,8 @@ public class SingleTouchControl : MonoBehaviour
                         parentTransform.GetComponent<TrackableEventHandler>().loseControl = true;
 
                         //Reset
-                        ImageTargetBehaviour itbs = parentTransform.GetComponent<ImageTargetBehaviour>();
-                        itbs.enabled = false;
-                        LeanScale ls = GetComponent<LeanScale>();
-                        ls.enabled = false;
+                        parentTransform.GetComponent<ImageTargetBehaviour>().enabled = false;
+                        GetComponent<LeanScale>().enabled = false;
                         enabled = false;
                     }
 
@@ -364,8 +362,7 @@ public class SingleTouchControl : MonoBehaviour
         Vector3 dirToObjPos = objPos - camPos;
         Vector3 camForward = cur_camera.transform.forward;
         float dist = Vector3.Dot(dirToObjPos, camForward);
-        Vector3 pos = cur_camera.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, dist));
-        destination = pos;
+        destination = cur_camera.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, dist));
         AutoMovement();
         AutoDetection(touchPos);
     }
